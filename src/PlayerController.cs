@@ -46,6 +46,7 @@ public class PlayerController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        CheckSwipe();
         MovePlayer();
 
         // Each trigger adds one row and removes the oldest, keeping the building a constant size
