@@ -187,14 +187,12 @@ namespace UnityEngine
                     if (touching.Contains((colliders[i], colliders[j])))
                         continue;
 
-                    foreach (MonoBehaviour behaviour in colliders[i].gameObject.components.OfType<MonoBehaviour>().ToArray())
+                    foreach ((BoxCollider self, BoxCollider other) in new[] { (colliders[i], colliders[j]), (colliders[j], colliders[i]) })
                     {
-                        Send(behaviour, "OnTriggerEnter", colliders[j]);
-                    }
-
-                    foreach (MonoBehaviour behaviour in colliders[j].gameObject.components.OfType<MonoBehaviour>().ToArray())
-                    {
-                        Send(behaviour, "OnTriggerEnter", colliders[i]);
+                        foreach (MonoBehaviour behaviour in self.gameObject.components.OfType<MonoBehaviour>().ToArray())
+                        {
+                            Send(behaviour, "OnTriggerEnter", other);
+                        }
                     }
                 }
             }
