@@ -66,8 +66,8 @@ public class BuildingGenerator : MonoBehaviour
 
         rowParent.transform.SetParent(transform);
 
-        // The counter reaches 5 on rows 5, 10, 15, ..., so every fifth row uses the gold prefab.
-        // The reset happens before the tag test below, so gold rows always get the GOLD tag.
+        // The counter reaches 5 on rows 5, 10, 15, ..., so every fifth row uses the gold prefab and
+        // gets the GOLD tag.
         bool goldRow = rowsSinceGold > 4;
         if (rowsSinceGold > 4)
             rowsSinceGold = 0;
@@ -94,7 +94,7 @@ public class BuildingGenerator : MonoBehaviour
 
                 window = Instantiate(windowPrefab, new Vector3(i + i, height, 0), Quaternion.identity);
 
-                if (rowsSinceGold % 4 == 0)
+                if (goldRow)
                 {
                     window.tag = "GOLD";
                 }
@@ -142,7 +142,7 @@ public class BuildingGenerator : MonoBehaviour
 
         if (!canPlaceWindow(index))
         {
-            int direction = Random.Range(0, 1);
+            int direction = Random.Range(0, 2);
 
             index += direction == 1 ? 1 : -1;
         }

@@ -79,7 +79,7 @@ public class FlyingObject : MonoBehaviour
 
         // The sound repeats every timeBetweenClips only while the viewport x is at most 0.03.
         // After that it stops.
-        if (Camera.main.ScreenToViewportPoint(transform.position).x <= 0.03f)
+        if (Camera.main.WorldToViewportPoint(transform.position).x <= 0.03f)
             Invoke("PlayFlyingObjectSound", buildingGen.flyingObjects[flyingObjectID].timeBetweenClips);
     }
 

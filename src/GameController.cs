@@ -161,6 +161,7 @@ public class GameController : MonoBehaviour
     public void GameOver()
     {
         // Writes the scores to disk before the scene changes.
+        PlayerPrefs.SetInt("CURRENTSCORE", currentScore);
         PlayerPrefs.Save();
 
         SceneManager.LoadScene("GameOver");

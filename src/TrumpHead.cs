@@ -40,7 +40,7 @@ public class TrumpHead : MonoBehaviour
         InvokeRepeating("ChooseRandomFace", 1f, 1.5f);
         StartCoroutine(TryAgainAnimation());
 
-        // Written by GameController on every row. It is 0 if nothing was saved.
+        // Written by GameController on every row and at game over. It is 0 if nothing was saved.
         int score = PlayerPrefs.GetInt("CURRENTSCORE");
 
         currentScore.text = "SCORE - " + score;
@@ -48,7 +48,7 @@ public class TrumpHead : MonoBehaviour
 
         // Later checks overwrite earlier ones, so the highest threshold passed wins, and at least
         // ten quotes are needed. The tests are strict: 300 gives index 1 and 450 gives index 3.
-        if (score < 100)
+        if (score <= 200)
         {
             trumpQuote.text = trumpQuotes[0];
         }

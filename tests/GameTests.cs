@@ -150,7 +150,7 @@ public class GameTests
             Assert.Equal(new[] { 0.5f, 2f, 4f, 6f, 8f, 9.5f }, new[] { 0, 1, 2, 3, 4, 5 }.Select(i => windows.GetChild(i).position.x));
             bool gold = row % 5 == 0 && row > 0;
             Assert.Equal(gold ? "WindowGold" : "WindowBlack", windows.GetChild(1).GetComponent<SpriteRenderer>().sprite.name);
-            Assert.True(!gold || windows.GetChild(4).tag == "GOLD");
+            Assert.Equal(gold, windows.GetChild(4).tag == "GOLD");
         }
     }
 
@@ -213,13 +213,15 @@ public class GameTests
 
     [Theory]
     [InlineData(0, "quote 1")]
+    [InlineData(200, "quote 1")]
     [InlineData(300, "quote 2")]
     [InlineData(450, "quote 4")]
     [InlineData(1001, "quote 10")]
     public void GameOverShowsTheScoresAndTheQuoteForTheScore(int score, string quote)
     {
+        PlayerPrefs.SetInt("CURRENTSCORE", 7);
         EnterGame();
-        PlayerPrefs.SetInt("CURRENTSCORE", score);
+        GameController.Instance.currentScore = score;
         PlayerPrefs.SetInt("BESTSCORE", 1200);
         GameController.Instance.GameOver();
         Program.Command("wait 0.1");

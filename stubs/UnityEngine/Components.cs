@@ -53,11 +53,13 @@ namespace UnityEngine
         public static Camera main => FindObjectOfType<Camera>();
 
         /// <summary>
-        /// Screen pixels to 0..1 across a fixed 1080 × 1920 screen.
+        /// World to 0..1 across the view of an orthographic camera of Unity's default size 5, 10
+        /// units high, on a fixed 1080 × 1920 screen.
         /// </summary>
-        public Vector3 ScreenToViewportPoint(Vector3 position)
+        public Vector3 WorldToViewportPoint(Vector3 position)
         {
-            return new Vector3(position.x / 1080f, position.y / 1920f, position.z);
+            Vector3 offset = position - transform.position;
+            return new Vector3(offset.x / (10f * 1080f / 1920f) + 0.5f, offset.y / 10f + 0.5f, offset.z);
         }
     }
 
