@@ -44,7 +44,7 @@ public class AdManager : MonoBehaviour
             zone = null;
 
         ShowOptions options = new ShowOptions();
-        options.resultCallback = AdCallbackhandler;
+        options.resultCallback = AdCallbackHandler;
 
         if (Advertisement.IsReady(zone))
             Advertisement.Show(zone, options);
@@ -53,7 +53,7 @@ public class AdManager : MonoBehaviour
     /// <summary>
     /// Every result (finished, skipped or failed) returns to the main menu.
     /// </summary>
-    void AdCallbackhandler(ShowResult result)
+    void AdCallbackHandler(ShowResult result)
     {
         SceneManager.LoadScene("MainMenu");
     }

@@ -140,7 +140,7 @@ public class BuildingGenerator : MonoBehaviour
             index = Random.Range(1, 5);
         }
 
-        if (!canPlaceWindow(index))
+        if (!CanPlaceWindow(index))
         {
             int direction = Random.Range(0, 2);
 
@@ -206,11 +206,11 @@ public class BuildingGenerator : MonoBehaviour
     /// For each row, collects the window columns up to the first one already open. In the row of
     /// the closest window, collection starts one column to the left of it.
     /// </summary>
-    private bool canPlaceWindow(int columnIndex)
+    private bool CanPlaceWindow(int columnIndex)
     {
         Transform closestWindow = GetClosestWindow();
 
-        List<int> openwindowIndexes = new List<int>();
+        List<int> closedWindowIndexes = new List<int>();
 
         bool foundRow = false;
 
@@ -237,7 +237,7 @@ public class BuildingGenerator : MonoBehaviour
             {
                 if (!transform.GetChild(i).GetChild(j).GetComponent<Window>())
                 {
-                    openwindowIndexes.Add(j);
+                    closedWindowIndexes.Add(j);
                 }
                 else
                 {
@@ -246,6 +246,6 @@ public class BuildingGenerator : MonoBehaviour
             }
         }
 
-        return openwindowIndexes.Contains(columnIndex);
+        return closedWindowIndexes.Contains(columnIndex);
     }
 }

@@ -11,7 +11,7 @@ public class Window : MonoBehaviour
     AudioManager aManager;
 
     public bool isMoving;
-    SpriteRenderer Rend;
+    SpriteRenderer rend;
     private float amplitude = 0.05f;
     private float frequency = 2f;
 
@@ -23,17 +23,17 @@ public class Window : MonoBehaviour
     // Start is called before the first frame update
     IEnumerator Start()
     {
-        Rend = GetComponent<SpriteRenderer>();
+        rend = GetComponent<SpriteRenderer>();
         // Shifts 0.5 toward the camera while cracking, and moves back at the break.
         transform.localPosition -= new Vector3(0f, 0f, 0.5f);
 
         isMoving = true;
 
-        Rend.sprite = FindObjectOfType<BuildingGenerator>().windowCracked1;
+        rend.sprite = FindObjectOfType<BuildingGenerator>().windowCracked1;
 
         yield return new WaitForSeconds(0.25f);
 
-        Rend.sprite = FindObjectOfType<BuildingGenerator>().windowCracked2;
+        rend.sprite = FindObjectOfType<BuildingGenerator>().windowCracked2;
 
         yield return new WaitForSeconds(0.25f);
 
@@ -45,7 +45,7 @@ public class Window : MonoBehaviour
         // broken windows end the game.
         yield return new WaitForSeconds(0.1f);
 
-        Rend.sprite = FindObjectOfType<BuildingGenerator>().windowBroken;
+        rend.sprite = FindObjectOfType<BuildingGenerator>().windowBroken;
 
         aManager.PlaySound(aManager.windowShatter);
 
