@@ -98,23 +98,23 @@ public class GameController : MonoBehaviour
 
             if (currentScore == 100)
             {
-                Instance.currentDisplay.color = Color.green;
+                currentDisplay.color = Color.green;
             }
             if (currentScore == 200)
             {
-                Instance.currentDisplay.color = Color.yellow;
+                currentDisplay.color = Color.yellow;
             }
             if (currentScore == 300)
             {
-                Instance.currentDisplay.color = new Color(1f, 0.64f, 0f);
+                currentDisplay.color = new Color(1f, 0.64f, 0f);
             }
             if (currentScore == 400)
             {
-                Instance.currentDisplay.color = new Color(1f, 0.3f, 0.3f);
+                currentDisplay.color = new Color(1f, 0.3f, 0.3f);
             }
             if (currentScore > 400)
             {
-                Instance.currentDisplay.color = Color.magenta;
+                currentDisplay.color = Color.magenta;
             }
         }
     }

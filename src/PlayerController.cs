@@ -83,7 +83,7 @@ public class PlayerController : MonoBehaviour
 
         playerAnimID++;
 
-        Invoke("SwitchSprite", 1f / PlayerController.Instance.playerSpeed);
+        Invoke("SwitchSprite", 1f / playerSpeed);
     }
 
     public void MoveLeft()

@@ -49,7 +49,7 @@ public class Window : MonoBehaviour
 
         aManager.PlaySound(aManager.windowShatter);
 
-        BoxCollider bCol = this.gameObject.AddComponent<BoxCollider>();
+        BoxCollider bCol = gameObject.AddComponent<BoxCollider>();
         // A small 0.25 × 0.25 box moved 0.25 down, so brushing the window's edge does not count as
         // a hit.
         bCol.size = new Vector3(0.25f, 0.25f, 1f);
