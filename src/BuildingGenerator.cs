@@ -83,7 +83,7 @@ public class BuildingGenerator : MonoBehaviour
                 // The left edge sits at x 0.5, the right edge at 2i − 0.5, and windows at 2i. For
                 // example, with width 5 the edges are at 0.5 and 7.5 and the windows at 2, 4 and
                 // 6.
-                window.transform.position = new Vector3((i == 0) ? i + 0.5f : ((i + i) - 0.5f), height, 0);
+                window.transform.position = new Vector3((i == 0) ? i + 0.5f : i * 2 - 0.5f, height, 0);
             }
             else
             {
@@ -92,7 +92,7 @@ public class BuildingGenerator : MonoBehaviour
                 if (goldRow)
                     windowPrefab = windowGold;
 
-                window = Instantiate(windowPrefab, new Vector3(i + i, height, 0), Quaternion.identity);
+                window = Instantiate(windowPrefab, new Vector3(i * 2, height, 0), Quaternion.identity);
 
                 if (goldRow)
                 {
